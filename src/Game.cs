@@ -86,6 +86,7 @@ public class Game : MonoBehaviour
         }
 
         FindObjectOfType<Chips>().ShowChips();
+        RequestInterstitial();
     }
 
     void RequestInterstitial()

@@ -7,10 +7,9 @@ public class Menu : MonoBehaviour
 
     public GameObject[] screens;
     RewardBasedVideoAd rewardedAd;
-    bool setReward;
+    static bool setReward;
     void Start()
     {
-        setReward = false;
         // Gives 1000 coins only on the first launch, while the firstTime key is still unset.
         if (PlayerPrefs.GetInt("firstTime") == 0)
         {
@@ -20,6 +19,7 @@ public class Menu : MonoBehaviour
         }
 
         OpenScreen(0);
+        RequestRewardVideo();
     }
 
     private void Update()
@@ -37,8 +37,8 @@ public class Menu : MonoBehaviour
             .AddKeyword("game")
             .TagForChildDirectedTreatment(false)
             .Build();
-        // Subscribes only once, so reloading an ad never adds a second handler that would pay
-        // twice.
+        // Subscribes only once while the app runs, as long as the one ad instance lasts, so
+        // reloading an ad or the Menu never adds a second handler that would pay twice.
         if(!setReward)
         {
             rewardedAd.OnAdRewarded += HandleRewardBasedVideoRewarded;
@@ -51,6 +51,7 @@ public class Menu : MonoBehaviour
     {
         PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money")+ Constants.videoAdRewardMoney);
         PlayerPrefs.Save();
+        RequestRewardVideo();
     }
 
     void OpenScreen(int id)
