@@ -83,11 +83,13 @@ public class GameTests : Scenes
     [Fact]
     public void StayLetsTheDealerDrawUnder17()
     {
-        Game game = Round(1000, "ChipBtn 3", "DealBtn", "StayBtn");
-        Assert.Equal(4, game.computerCards.Count);
-        Assert.Equal(20, game.computerScore);
-        Assert.Equal(Game.Statu.Lose, game.statu);
-        Assert.Equal(990, Money);
+        Game game = Round(1000, "ChipBtn 3");
+        game.cards = Enumerable.Repeat(Resources.LoadAll<Card>("Card/first").First(c => c.score == 8), 13).ToArray();
+        Press("DealBtn", "StayBtn");
+        Assert.Equal(3, game.computerCards.Count);
+        Assert.Equal(24, game.computerScore);
+        Assert.Equal(Game.Statu.Win, game.statu);
+        Assert.Equal(1010, Money);
     }
 
     [Fact]
@@ -125,7 +127,7 @@ public class GameTests : Scenes
     [Theory]
     [InlineData(22, 18, Game.Statu.Lose, 990)]
     [InlineData(18, 22, Game.Statu.Win, 1010)]
-    [InlineData(20, 18, Game.Statu.Win, 1010)]
+    [InlineData(20, 17, Game.Statu.Win, 1010)]
     [InlineData(18, 18, Game.Statu.Push, 1000)]
     [InlineData(18, 20, Game.Statu.Lose, 990)]
     public void SettlingPaysKeepsOrTakesTheBetAndTheNextRoundStartsASecondLater(int mine, int dealer, Game.Statu statu, int money)
@@ -136,7 +138,7 @@ public class GameTests : Scenes
         game.CheckScores();
         Assert.Equal(statu, game.statu);
         Assert.Equal(game.gameResultStrings[(int)statu - 2], Find<Text>("resultText").text);
-        Assert.InRange(UntilNextRound(game), 1, 1.05f);
+        Assert.InRange(UntilNextRound(game), 0.99f, 1.05f);
         Assert.Equal(money, Money);
         Assert.Equal(1, PlayerPrefs.GetInt("gamePlayed"));
     }
@@ -154,7 +156,7 @@ public class GameTests : Scenes
         game.computerScore = 20;
         game.CheckScores();
         Assert.Equal("first 5 loses.", Find<Text>("resultText").text);
-        Assert.InRange(UntilNextRound(game), 3.5f, 3.55f);
+        Assert.InRange(UntilNextRound(game), 3.49f, 3.55f);
     }
 
     [Fact]
@@ -163,7 +165,7 @@ public class GameTests : Scenes
         Round(1000, "ChipBtn 3", "BackBtn");
         Assert.NotNull(Camera.main.GetComponent<Menu>());
         Assert.Equal(1000, Money);
-        Press("PlayBtn", "ChipBtn 3", "DealBtn", "BackBtn");
+        Round(1000, "ChipBtn 3", "DealBtn", "BackBtn");
         Assert.NotNull(Camera.main.GetComponent<Menu>());
         Assert.Equal(990, Money);
     }

@@ -104,7 +104,7 @@ public class MenuTests : Scenes
         Assert.Equal("Password is wrong. Please input again.", Find<Text>("statusText").text);
         Assert.Equal("", Find<InputField>("passwordField").text);
 
-        Press("passwordField = YOUR_MEMBER_PASSWORD", "GoWithPassword");
+        Press("passwordField =  YOUR_MEMBER_PASSWORD", "GoWithPassword");
         Assert.Null(GameObject.Find("PasswordPage"));
         Assert.Contains("Purchase of " + Constants.memberUnlimitedCoinsID + " failed: PaymentDeclined", output.ToString());
         Assert.Equal(0, PlayerPrefs.GetInt("unlimited"));
