@@ -10,18 +10,20 @@ public class Chips : MonoBehaviour
 
     public void ShowChips()
     {
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            transform.GetChild(i).gameObject.SetActive(true);
-        }
+        SetChipsActive(true);
     }
 
     public void HideChips(Card card)
     {
         this.card = card;
+        SetChipsActive(false);
+    }
+
+    void SetChipsActive(bool isOn)
+    {
         for (int i = 0; i < transform.childCount; i++)
         {
-            transform.GetChild(i).gameObject.SetActive(false);
+            transform.GetChild(i).gameObject.SetActive(isOn);
         }
     }
 

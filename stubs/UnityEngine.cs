@@ -424,15 +424,16 @@ namespace UnityEngine
                     behaviour.Call("OnEnable");
                 }
                 behaviour.wasActive = active;
-                if (active && !behaviour.started)
+                if (!active)
+                {
+                    continue;
+                }
+                if (!behaviour.started)
                 {
                     behaviour.started = true;
                     behaviour.Call("Start");
                 }
-                if (active)
-                {
-                    behaviour.Call("Update");
-                }
+                behaviour.Call("Update");
             }
             foreach (var routine in routines.ToList())
             {
