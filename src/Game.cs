@@ -135,10 +135,10 @@ public class Game : MonoBehaviour
     public void BackBtn()
     {
         PlayAudio(chipSound);
-        if (bet > 0 && statu != Statu.Bet)
+        if (bet > 0 && (statu == Statu.Ready || statu == Statu.Wait))
         {
             // The stake is taken only once dealing has begun, so leaving mid-round counts as a
-            // loss, while leaving during betting costs nothing.
+            // loss, while leaving during betting or after the round is settled costs nothing.
             PlayerPrefs.SetInt("money", PlayerPrefs.GetInt("money") - bet);
             PlayerPrefs.Save();
         }
@@ -146,9 +146,9 @@ public class Game : MonoBehaviour
     }
 
     public void ChipBtn(int count) {
-        // Checks the bet before adding the chip, so the total can pass the balance: with 90 held
-        // and 50 bet, a 50 chip makes 100.
-        if (bet < PlayerPrefs.GetInt("money") && statu==Statu.Bet) {    // 현재 베팅금액 < 보유금액 : 베팅가능함을 의미함.
+        // Adds the chip only if the total stays within the balance: with 90 held and 50 bet, a 50
+        // chip is refused.
+        if (bet + chipPrice[count] <= PlayerPrefs.GetInt("money") && statu==Statu.Bet) {    // 베팅금액 + 칩 <= 보유금액 : 베팅가능함을 의미함.
             chipParent.transform.GetChild(count).GetComponent<AudioSource>().PlayOneShot(chipSound);
             betImage.color = new Color(betImage.color.r, betImage.color.g, betImage.color.b, 1);
             bet += chipPrice[count];
@@ -282,8 +282,12 @@ public class Game : MonoBehaviour
             isBet50Plus = true;
         }
         
-        // Ready enables Hit, Stand and Double; every other state makes those buttons do nothing.
-        statu = Statu.Ready;
+        // Ready enables Hit, Stand and Double; every other state makes those buttons do nothing. A
+        // two-card 21 may be settled by now, and stays settled.
+        if (statu == Statu.Wait)
+        {
+            statu = Statu.Ready;
+        }
     }
 
     public void DoubleBtn()
@@ -349,7 +353,7 @@ public class Game : MonoBehaviour
         }
 
         // Blocks further input while the card is moving; CalcScore sets Ready again only if the
-        // player is under 21.
+        // player is under 21 and has not doubled.
         statu = Statu.Wait;
 
         yield return new WaitForSeconds(0.25f);
@@ -387,7 +391,7 @@ public class Game : MonoBehaviour
                     computerCards[1].GetComponent<PlayingCard>().OpenCard();
                 }
             }
-            else if(myCards.Count>2)
+            else if(myCards.Count>2 && !doubleBet)
             {
                 statu = Statu.Ready;
             }

@@ -46,10 +46,10 @@ public class GameTests : Scenes
     }
 
     [Fact]
-    public void ChipsAreAddedWhileTheBetIsUnderTheBalance()
+    public void ChipsAreAddedWhileTheBetStaysWithinTheBalance()
     {
-        Game game = Round(90, "ChipBtn 4", "ChipBtn 4", "ChipBtn 4");
-        Assert.Equal(100, game.bet);
+        Game game = Round(60, "ChipBtn 4", "ChipBtn 4", "ChipBtn 3", "ChipBtn 3");
+        Assert.Equal(60, game.bet);
     }
 
     [Fact]
@@ -107,6 +107,17 @@ public class GameTests : Scenes
         Assert.Equal(2, game.myCards.Count);
         Assert.Equal(20, game.computerScore);
         Assert.Equal(29, Money);
+
+        // Stay while the doubled hand's card is being scored does not open the dealer's card twice.
+        Press("BackBtn");
+        game = Round(1000, "ChipBtn 3", "DealBtn");
+        game.DoubleBtn();
+        while (game.myScore < 15)
+        {
+            Engine.Frame();
+        }
+        Press("StayBtn");
+        Assert.Equal(980, Money);
     }
 
     [Theory]
@@ -122,6 +133,26 @@ public class GameTests : Scenes
         Assert.Equal(result, Find<Text>("resultText").text);
         UntilNextRound(game);
         Assert.Equal(money, Money);
+    }
+
+    [Fact]
+    public void ADealt21IsPaidOnceThoughStayIsPressedBeforeTheNextRound()
+    {
+        Game game = Round(1000, "ChipBtn 3");
+        Card[] set = Resources.LoadAll<Card>("Card/first");
+        game.cards = Enumerable.Repeat(set.First(c => c.score == 1), 13).ToArray();
+        game.DealBtn();
+        while (game.myCards.Count < 1)
+        {
+            Engine.Frame();
+        }
+        game.cards = Enumerable.Repeat(set.First(c => c.score == 10), 13).ToArray();
+        while (Game == game && game.statu != Game.Statu.Ready)
+        {
+            Engine.Frame();
+        }
+        Press("StayBtn");
+        Assert.Equal(1020, Money);
     }
 
     [Theory]
@@ -168,6 +199,13 @@ public class GameTests : Scenes
         Round(1000, "ChipBtn 3", "DealBtn", "BackBtn");
         Assert.NotNull(Camera.main.GetComponent<Menu>());
         Assert.Equal(990, Money);
+
+        Game game = Round(1000, "ChipBtn 3", "DealBtn");
+        game.myScore = 20;
+        game.computerScore = 17;
+        game.CheckScores();
+        Press("BackBtn");
+        Assert.Equal(1010, Money);
     }
 
     [Fact]
