@@ -28,14 +28,14 @@ public class PlayingCard : MonoBehaviour {
     }
 
     /// <summary>
-    /// team means the player's hand. With isIntro set, the card arrives through the intro animation
+    /// isMine means the player's hand. With isIntro set, the card arrives through the intro animation
     /// instead of moving straight to its place.
     /// </summary>
-    public void SetInformation(Vector3 pos, Card card, bool team, bool isOpen=true, bool isIntro=false)
+    public void SetInformation(Vector3 pos, Card card, bool isMine, bool isOpen=true, bool isIntro=false)
     {
         targetPos = pos;
         this.card = card;
-        isMine = team;
+        this.isMine = isMine;
         this.isOpen = isOpen;
         name = card.chinese_image.name;
         if (!isIntro)
