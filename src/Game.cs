@@ -275,10 +275,10 @@ public class Game : MonoBehaviour
         // the player's first card.
         if(myScore!=21 && bet>=50)
         {
-            Card speCard = cards[firstCardIndex];
-            gameResultStrings[1] = speCard.ENG_WIN_Sentence1;
-            gameResultStrings[2] = speCard.ENG_LOSE_Sentence;
-            FindObjectOfType<Chips>().HideChips(speCard);
+            Card firstCard = cards[firstCardIndex];
+            gameResultStrings[1] = firstCard.ENG_WIN_Sentence1;
+            gameResultStrings[2] = firstCard.ENG_LOSE_Sentence;
+            FindObjectOfType<Chips>().HideChips(firstCard);
             isBet50Plus = true;
         }
         
