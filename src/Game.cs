@@ -312,7 +312,7 @@ public class Game : MonoBehaviour
             doubleBet = true;
 
             // Waits for the extra card to land and be scored before the dealer's card is turned.
-            yield return new WaitForSeconds(2.8f); ;
+            yield return new WaitForSeconds(2.8f);
         }
         // Also runs when doubling is refused, so a refused double ends the player's turn like
         // Stand.
@@ -400,7 +400,7 @@ public class Game : MonoBehaviour
         {
             computerScore = GetScore(computerCards);
             RefreshScores();
-            Debug.Log("CheckScore"+computerScore.ToString());
+            Debug.Log("CheckScore"+computerScore);
             CheckScores();
         }
     }
